@@ -1,0 +1,13 @@
+public enum Scene
+{
+    Home,
+    Setting,
+    Hint,
+    Pause,
+    Complete,
+    Gallery,
+    Language,
+    Leaderboard,
+    Daily,
+    Shop
+}
