@@ -24,7 +24,7 @@ public static class Host
         LocalizationManager.Terms["Object/Kite"] = "Kite";
         RegisterLevel("Levels/1", "Object/Apple", new Part("tao", 0f, 0f, 0f, 1f), new Part("la", 0f, 0.5f, 0f, -1f, 90f, 0));
         RegisterLevel("Levels/2", "Object/House", new Part("roof", 0f, 1f, 0f, 1.5f), new Part("wall", 0f, 0f, 0f, 0.5f, 0f, 0),
-            new Part("door", 0f, -1f, 0f, -0.5f, 180f, 1), new Part("chimney", 1f, 1.5f, 0f, -1.5f, 0f, Decoy));
+            new Part("door", 0f, -1f, 0f, -0.5f, 90f, 1), new Part("chimney", 1f, 1.5f, 0f, -1.5f, 0f, Decoy));
         RegisterLevel("Daily/1/1", "Object/Cup", new Part("cup", 0f, 0f, 0f, 1f), new Part("handle", 0.6f, 0f, 0f, -1f, 0f, 0));
         RegisterLevel("Daily/1/2", "Object/Kite", new Part("kite", 0f, 0.5f, 0f, 1f), new Part("tail", 0f, -0.5f, 0f, -1f, 0f, 0));
 
@@ -35,7 +35,7 @@ public static class Host
         var shop = Add<ShopUI>("Shop", "_panel", panels["Shop"], "_videoHint", new GameObject("ShopVideo"));
         Add<HintUI>("Hint", "_panel", panels["Hint"]);
         Add<CompleteUI>("Complete", "_panel", panels["Complete"], "_firework", Add<ParticleSystem>("Firework"));
-        Add<UIController>("UIController", "_galleryButtons", new[] { Add<Button>("Gallery1"), Add<Button>("Gallery2") },
+        Add<UIController>("UIController", "_galleryButtons", new[] { Add<Button>("Gallery1", "_interactable", false), Add<Button>("Gallery2", "_interactable", false) },
             "_objectName", Add<Text>("ObjectName"), "_objectImage", Add<Image>("ObjectImage"), "_nodeCount", Add<Text>("NodeCount"),
             "_hintCount", Add<Text>("HintCount"), "_shop", shop, "_videoHint", new GameObject("HintVideo"));
         Add<LevelController>("LevelController", "_starlight", Add<ParticleSystem>("Starlight"), "_levelTitle", Add<TextMesh>("LevelTitle"), "_maxLevel", 2);

@@ -2,35 +2,34 @@
 // parameters filled in by the registered parameter managers.
 using System.Text.RegularExpressions;
 
-namespace I2.Loc
+namespace I2.Loc;
+
+public interface ILocalizationParamsManager
 {
-    public interface ILocalizationParamsManager
+    string GetParameterValue(string paramName);
+}
+
+public static class LocalizationManager
+{
+    public static readonly List<ILocalizationParamsManager> ParamManagers = new();
+
+    /// <summary>The language source: each term's text, filled by the host.</summary>
+    public static readonly Dictionary<string, string> Terms = new();
+
+    /// <summary>No localized component is on screen here, so there is nothing to refresh.</summary>
+    public static void LocalizeAll(bool force = false)
     {
-        string GetParameterValue(string paramName);
     }
+}
 
-    public static class LocalizationManager
-    {
-        public static readonly List<ILocalizationParamsManager> ParamManagers = new();
+public class LocalizedString
+{
+    public string mTerm;
 
-        /// <summary>The language source: each term's text, filled by the host.</summary>
-        public static readonly Dictionary<string, string> Terms = new();
+    public LocalizedString(string term) => mTerm = term;
 
-        /// <summary>No localized component is on screen here, so there is nothing to refresh.</summary>
-        public static void LocalizeAll(bool force = false)
-        {
-        }
-    }
-
-    public class LocalizedString
-    {
-        public string mTerm;
-
-        public LocalizedString(string term) => mTerm = term;
-
-        public static explicit operator string(LocalizedString localized) =>
-            Regex.Replace(LocalizationManager.Terms.GetValueOrDefault(localized.mTerm, localized.mTerm), @"\{\[(\w+)\]\}",
-                match => LocalizationManager.ParamManagers.Select(m => m.GetParameterValue(match.Groups[1].Value))
-                    .FirstOrDefault(v => v != null) ?? match.Value);
-    }
+    public static explicit operator string(LocalizedString localized) =>
+        Regex.Replace(LocalizationManager.Terms.GetValueOrDefault(localized.mTerm, localized.mTerm), @"\{\[(\w+)\]\}",
+            match => LocalizationManager.ParamManagers.Select(m => m.GetParameterValue(match.Groups[1].Value))
+                .FirstOrDefault(v => v != null) ?? match.Value);
 }

@@ -22,23 +22,14 @@ public static class LeanTween
 
     public static LTDescr value(float from, float to, float time) => Add(null, time, t => { });
 
-    public static LTDescr move(GameObject gameObject, Vector3 to, float time)
-    {
-        var from = gameObject.transform.position;
-        return Add(gameObject, time, t => gameObject.transform.position = Vector3.Lerp(from, to, t));
-    }
+    public static LTDescr move(GameObject gameObject, Vector3 to, float time) =>
+        Add(gameObject, time, gameObject.transform.position, to, v => gameObject.transform.position = v);
 
-    public static LTDescr rotate(GameObject gameObject, Vector3 to, float time)
-    {
-        var from = gameObject.transform.eulerAngles;
-        return Add(gameObject, time, t => gameObject.transform.eulerAngles = Vector3.Lerp(from, to, t));
-    }
+    public static LTDescr rotate(GameObject gameObject, Vector3 to, float time) =>
+        Add(gameObject, time, gameObject.transform.eulerAngles, to, v => gameObject.transform.eulerAngles = v);
 
-    public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
-    {
-        var from = gameObject.transform.localScale;
-        return Add(gameObject, time, t => gameObject.transform.localScale = Vector3.Lerp(from, to, t));
-    }
+    public static LTDescr scale(GameObject gameObject, Vector3 to, float time) =>
+        Add(gameObject, time, gameObject.transform.localScale, to, v => gameObject.transform.localScale = v);
 
     public static LTDescr color(GameObject gameObject, Color to, float time)
     {
@@ -46,6 +37,9 @@ public static class LeanTween
         var from = renderer.color;
         return Add(gameObject, time, t => renderer.color = Color.Lerp(from, to, t));
     }
+
+    static LTDescr Add(GameObject target, float time, Vector3 from, Vector3 to, Action<Vector3> set) =>
+        Add(target, time, t => set(Vector3.Lerp(from, to, t)));
 
     static LTDescr Add(GameObject target, float time, Action<float> apply)
     {
