@@ -194,11 +194,8 @@ public class NodeController : PieceController
 
     public void MoveToPoint(int i, int j)
     {
-        // Rotates the stored local offset by the base node's Z angle only, so scale on the base
-        // node is ignored, unlike TransformPoint in IsPoint.
-        var rotation = Quaternion.AngleAxis(Nodes[i].Node.transform.eulerAngles.z, Vector3.forward);
-        var dir = rotation * Nodes[i].Points[j].Point;
-        transform.position = Nodes[i].Node.transform.position + dir;
+        // The spot that SetPoint recorded and IsPoint checks, with the base node's scale too.
+        transform.position = Nodes[i].Node.transform.TransformPoint(Nodes[i].Points[j].Point);
     }
 
     public void SetPoint(int i, int j)

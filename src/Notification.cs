@@ -81,9 +81,8 @@ public class Notification : Singleton<Notification>
 
     void PostNotificationAfter2Days(int hour, int minute, string title, string message)
     {
-        // Jumps two days only when today's hour has passed; otherwise it fires today, not after
-        // two days.
-        var dt = DateTime.Now.Hour >= hour ? DateTime.Now.AddDays(2) : DateTime.Now;
+        // Always two days from today at the given time, whatever the hour now.
+        var dt = DateTime.Now.AddDays(2);
         dt = new DateTime(dt.Year, dt.Month, dt.Day, hour, minute, 0);
         NotificationManager.SendWithAppIcon(dt - DateTime.Now, title, message, Color.green, NotificationIcon.Bell);
     }

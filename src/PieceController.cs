@@ -13,6 +13,7 @@ public class PieceController : MonoBehaviour
     [SerializeField] Vector3 _startingPos;
     [SerializeField] Vector3 _startingRot;
     bool _lastBound;
+    int _overlaps;
 
     SpriteRenderer _render;
     Vector3 _offset;
@@ -41,14 +42,13 @@ public class PieceController : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        // Any trigger overlap binds the piece, and any exit unbinds it, even if another overlap
-        // remains.
-        _isBound = true;
+        // The piece stays bound while any trigger overlap remains.
+        _isBound = ++_overlaps > 0;
     }
 
     void OnTriggerExit2D(Collider2D other)
     {
-        _isBound = false;
+        _isBound = --_overlaps > 0;
     }
 
     public virtual void Place(bool isRotate)
