@@ -331,6 +331,7 @@ public class GameTests : IDisposable
         Drag(0f, -0.3f, 4f, 0.7f);
         Assert.True(Find<NodeController>("la").IsBound);
         Assert.Equal("1/2", Text("NodeCount"));
+        Drag(4f, 1f, 4f, 1.2f);
         Drag(0f, 0.5f, 1f, 1f);
         Assert.Equal("1/2", Text("NodeCount"));
     }
