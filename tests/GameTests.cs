@@ -23,6 +23,7 @@ public class GameTests : IDisposable
     {
         Engine.Clear();
         Console.SetOut(_console);
+        Directory.Delete(_data, true);
     }
 
     void Start()
