@@ -54,7 +54,7 @@ public class Tutorial : Singleton<Tutorial>
         _pause.interactable = false;
         _hint.interactable = false;
 
-        // Each handler clears itself so its step runs only on the first bound placement.
+        // Each handler clears itself so its step runs only once; the leaf's waits for the apple's.
         apple.OnPlace = () =>
         {
             InputController.Instance.CurrentPiece = null;
@@ -72,6 +72,8 @@ public class Tutorial : Singleton<Tutorial>
 
         leaf.OnPlace = () =>
         {
+            if (apple.OnPlace != null)
+                return;
             LeanTween.move(leaf.gameObject, _pos2.position, 0.2f).setOnComplete(() =>
             {
                 InputController.Instance.LockRotate = false;

@@ -133,6 +133,9 @@ public class GameTests : IDisposable
         Assert.False(Find<Button>("PauseButton").interactable);
         Drag(4.3f, -1f, 4f, -0.7f, 1);
         Assert.Equal(90f, GameObject.Find("la").transform.eulerAngles.z, 2);
+        Drag(4f, -1f, 1f, 1f);
+        Assert.False(input.LockDrag);
+        Drag(1f, 1f, 4f, -1f);
 
         Drag(4f, 1f, 0.5f, 0.5f);
         Assert.Equal(0f, Find<Animation>("tao")["Selecting"].speed);
