@@ -96,7 +96,6 @@ public class NodeController : PieceController
                 continue;
 
             var tf = nodeCondition.Node.transform;
-            var z = transform.eulerAngles;
             var points = nodeCondition.Points;
             for (int j = 0; j < points.Count; j++)
             {
@@ -108,7 +107,7 @@ public class NodeController : PieceController
     bool IsPoint(NodeCondition condition)
     {
         var baseTrans = condition.Node.transform;
-        var baseAngle = _transform.eulerAngles;
+        var pieceAngle = _transform.eulerAngles;
         var points = condition.Points;
         for (int i = 0; i < points.Count; i++)
         {
@@ -120,7 +119,7 @@ public class NodeController : PieceController
                 for (int j = 0; j < angles.Count; j++)
                 {
                     // Relative rotation of the base node against this piece, kept in [0, 360).
-                    var angle = GetAngle(baseTrans.eulerAngles.z, baseAngle.z);
+                    var angle = GetAngle(baseTrans.eulerAngles.z, pieceAngle.z);
                     if (CheckAngle(angle, angles[j]))
                     {
                         return true;
@@ -181,9 +180,9 @@ public class NodeController : PieceController
         return temp < _anglePlus || temp > 360 - _anglePlus;
     }
 
-    float GetAngle(float z, float cache)
+    float GetAngle(float baseZ, float pieceZ)
     {
-        var temp = z - cache;
+        var temp = baseZ - pieceZ;
         if (temp < 0)
         {
             temp += 360f;
