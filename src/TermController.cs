@@ -17,10 +17,10 @@ public class TermController : MonoBehaviour
             yield break;
         }
 
-        _term.SetTrigger(s_show);
+        _term.SetTrigger(_showHash);
     }
 
-    int s_show = Animator.StringToHash("Show");
+    int _showHash = Animator.StringToHash("Show");
 
     public void Accept()
     {
